@@ -6,9 +6,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test plays on a fresh scene built as the start builds it, with its own stored preferences.</summary>
-public class GameTests
+public class GameTests : System.IDisposable
 {
     Scene s = Fresh();
+
+    public void Dispose() => File.Delete(PlayerPrefs.path);
 
     static Scene Fresh()
     {
