@@ -20,7 +20,7 @@ public class Scene
     public readonly Dictionary<string, int> counts = new Dictionary<string, int>();
     public readonly Dictionary<string, AudioSource> sounds = new Dictionary<string, AudioSource>();
     public readonly AudioMixer mixer = new AudioMixer();
-    public readonly GameObject player, label, trail, stars;
+    public readonly GameObject player, label, trail;
     public readonly GameObject[] fireworks;
     public readonly Player runner;
     public readonly Controller2D controller;
@@ -61,7 +61,7 @@ public class Scene
         runner.jumpStarTrail = trail;
         trail.AddComponent<ParticleSystem>();
         trail.AddComponent<FollowPlayer>().player = player;
-        stars = Engine.Asset("Stars On Landing");
+        GameObject stars = Engine.Asset("Stars On Landing");
         stars.AddComponent<ParticleSystem>();
         runner.starsOnLanding = stars;
         fireworks = new[] { Make("Fireworks", -3, 4, 1, 1), Make("Fireworks", 3, 4, 1, 1) };
@@ -172,8 +172,9 @@ public class Scene
         foreach (FieldInfo f in c.GetType().GetFields().Where(f => f.FieldType == typeof(UnityEvent)))
         {
             string name = c.GetType().Name + "." + f.Name;
-            counts[name] = 0;
-            ((UnityEvent)f.GetValue(c)).AddListener(name.Contains("Energy") && c is PathCreator ? () => counts[name]++ : () => Log(name));
+            bool counted = c is PathCreator && name.Contains("Energy");
+            if (counted) counts[name] = 0;
+            ((UnityEvent)f.GetValue(c)).AddListener(counted ? () => counts[name]++ : () => Log(name));
         }
     }
 
