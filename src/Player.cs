@@ -97,7 +97,6 @@ public class Player : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             Debug.Log("paused");
-            OnGamePause.Invoke();
             // Escape toggles the pause; timeScale 0 freezes deltaTime-driven movement and
             // coroutines until pressed again.
             Utilities.IS_GAME_PAUSED = !Utilities.IS_GAME_PAUSED;
