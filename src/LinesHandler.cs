@@ -65,11 +65,11 @@ public class LinesHandler : MonoBehaviour
                         {
                             if (currentMousePosition.y > lastDotPosition.y)
                             {
-                                currentMousePosition = new Vector3(currentMousePosition.x, lastDotPosition.y + maxY - belowMamoth, currentMousePosition.z);
+                                currentMousePosition = new Vector3(currentMousePosition.x, lastDotPosition.y + maxY, currentMousePosition.z);
                             }
                             else
                             {
-                                currentMousePosition = new Vector3(currentMousePosition.x, lastDotPosition.y - maxY - belowMamoth, currentMousePosition.z);
+                                currentMousePosition = new Vector3(currentMousePosition.x, lastDotPosition.y - maxY, currentMousePosition.z);
                             }
                         }
                         lineRenderer.SetVertexCount(i + 1);
