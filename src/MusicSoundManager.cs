@@ -44,8 +44,8 @@ public class MusicSoundManager : MonoBehaviour
         // check if the game is opening
         justOpened = PlayerPrefs.GetInt("opened" , 0);
         // delete the transition form quiet to opening music in case not first big opening of game
-        if (justOpened == 0) {
-        	// A stored "opened" of 0 (or no stored value) makes the quiet-to-opening fade instant.
+        if (justOpened != 0) {
+        	// A stored "opened" of 1 (any launch after the first) makes the quiet-to-opening fade instant.
         	transitionQuietToOpening = 0;
         }
         // set the "game just opened" flag to regular

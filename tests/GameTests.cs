@@ -287,7 +287,7 @@ public class GameTests : System.IDisposable
         s.Run(1);
         Assert.Equal("main", s.mixer.current.name);
         Assert.True(s.music.musicOpeningLoop.isPlaying && s.music.musicSoloFailLoop.isPlaying);
-        Assert.Equal(0, s.music.transitionQuietToOpening);
+        Assert.Equal(2, s.music.transitionQuietToOpening);
         Assert.Equal(1, PlayerPrefs.GetInt("opened", 0));
         s.music.HandleSwitchMainToFail();
         Assert.Equal("fail", s.mixer.current.name);
@@ -296,7 +296,7 @@ public class GameTests : System.IDisposable
         PlayerPrefs.SetInt("opened", 1);
         PlayerPrefs.SetInt("playingSolo", 1);
         s.Run(1);
-        Assert.Equal(2, s.music.transitionQuietToOpening);
+        Assert.Equal(0, s.music.transitionQuietToOpening);
         s.music.HandleSwitchMainToFail();
         Assert.Equal("failSolo", s.mixer.current.name);
         s.music.HandleSwitchFailToMain();
