@@ -125,7 +125,7 @@ public class PathCreator : MonoBehaviour {
         Vector3 dir = (end - start) / 2 + start;
         transform.position = dir;
         Vector3 quadLocalScale = (end - start);
-        Transform go = (Transform)Instantiate(PathPrefab, dir, Quaternion.identity);
+        Transform go = Instantiate(PathPrefab, dir, Quaternion.identity);
         // Turns the prefab's x axis onto the segment.
         go.transform.rotation = Quaternion.FromToRotation(Vector3.right, quadLocalScale);
         // From (0,0) to (3,4): centre (1.5,2), length 5, x scale 5.2. The extra offSet lets
