@@ -27,9 +27,9 @@ public class PlayerCollisions : MonoBehaviour
             if (other.gameObject.CompareTag(Utilities.tags[i]))
             {
                 HandleCollision(i);
-                // Tags 4 and 12 stay in the scene after contact; every other matching object is
-                // destroyed.
-                if (i != 4 && i != 12)
+                // Obstacles and the chasing circle stay in the scene after contact; every other
+                // matching object is destroyed.
+                if (i != (int)Utilities.eTags.Obstacle && i != (int)Utilities.eTags.ChasingCircle)
                 {
                     Destroy(other.gameObject);
                 }
@@ -38,28 +38,28 @@ public class PlayerCollisions : MonoBehaviour
     }
 
     /// <summary>
-    /// Case numbers must match positions in Utilities.tags; an index with no case only triggers the
-    /// destroy.
+    /// Cases are eTags values, which match positions in Utilities.tags; an index with no case only
+    /// triggers the destroy.
     /// </summary>
     void HandleCollision(int collisionType)
     {
         switch(collisionType)
         {
-            case 0:
+            case (int)Utilities.eTags.SmallEnergy:
                 OnCollideWithSmallCrystal.Invoke();
                 Instantiate(energyParticlesCreator, this.transform.position, Quaternion.identity);
                 break;
-            case 1:
+            case (int)Utilities.eTags.MediumEnergy:
                 OnCollideWithMediumCrystal.Invoke();
                 Instantiate(energyParticlesCreator, this.transform.position, Quaternion.identity);
 
                 break;
-            case 2:
+            case (int)Utilities.eTags.LargeEnergy:
                 OnCollideWithLargeCrystal.Invoke();
                 Instantiate(energyParticlesCreator, this.transform.position, Quaternion.identity);
 
                 break;
-            case 3:
+            case (int)Utilities.eTags.BadEnergy:
                 // Either safe energy or a shield turns bad energy into the shielded reaction.
                 if (!Utilities.SAFE_ENERGY && !Utilities.SHIELD)
                 {
@@ -70,9 +70,9 @@ public class PlayerCollisions : MonoBehaviour
                 }
 
                 break;
-            case 4:
-                // Obstacles and the chasing circle (case 12) are blocked only by the shield; safe
-                // energy does not help.
+            case (int)Utilities.eTags.Obstacle:
+                // Obstacles and the chasing circle are blocked only by the shield; safe energy does
+                // not help.
                 if (!Utilities.SHIELD)
                 {
                     OnCollisionWithObstacle.Invoke();
@@ -81,7 +81,7 @@ public class PlayerCollisions : MonoBehaviour
                     OnCollisionWithBadWithShield.Invoke();
                 }
                 break;
-            case 5:
+            case (int)Utilities.eTags.EnergyDeplete:
                 if (!Utilities.SAFE_ENERGY && !Utilities.SHIELD)
                 {
                     OnCollideWithEnergyDeplete.Invoke();
@@ -90,7 +90,7 @@ public class PlayerCollisions : MonoBehaviour
                     OnCollisionWithBadWithShield.Invoke();
                 }
                 break;
-            case 12:
+            case (int)Utilities.eTags.ChasingCircle:
                 if (!Utilities.SHIELD)
                 {
                     OnCollisionWithChasingCircle.Invoke();
@@ -99,13 +99,13 @@ public class PlayerCollisions : MonoBehaviour
                     OnCollisionWithBadWithShield.Invoke();
                 }
                 break;
-            case 6:
+            case (int)Utilities.eTags.PowerupSlow:
                 OnCollisionWithPowerupSlow.Invoke();
                 break;
-            case 7:
+            case (int)Utilities.eTags.PowerupEnergySave:
                 OnCollisionWithPowerupEnergySave.Invoke();
                 break;
-            case 8:
+            case (int)Utilities.eTags.PowerupShield:
                 OnCollisionWithPowerupShield.Invoke();
                 break;
         }
