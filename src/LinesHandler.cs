@@ -12,7 +12,7 @@ public class LinesHandler : MonoBehaviour
 
     private GameObject lineGO;
     private LineRenderer lineRenderer;
-    private int i;
+    private int vertexCount;
     private Vector3 playerSize;
     private float topBorder;
     private float bottomBorder;
@@ -54,7 +54,7 @@ public class LinesHandler : MonoBehaviour
                     // The first frame of a press clears the old line and only records the point,
                     // without adding a vertex.
                     lineRenderer.SetVertexCount(0);
-                    i = 0;
+                    vertexCount = 0;
                 }
                 else
                 {
@@ -72,12 +72,12 @@ public class LinesHandler : MonoBehaviour
                                 currentMousePosition = new Vector3(currentMousePosition.x, lastDotPosition.y - maxY, currentMousePosition.z);
                             }
                         }
-                        lineRenderer.SetVertexCount(i + 1);
+                        lineRenderer.SetVertexCount(vertexCount + 1);
                         // The start width is 0, so the line tapers. The end width follows the
                         // latest height for the whole line.
                         lineRenderer.SetWidth(0, currentWidth);
-                        lineRenderer.SetPosition(i, new Vector3(currentMousePosition.x, currentMousePosition.y - belowMamoth, currentMousePosition.z));
-                        i++;
+                        lineRenderer.SetPosition(vertexCount, new Vector3(currentMousePosition.x, currentMousePosition.y - belowMamoth, currentMousePosition.z));
+                        vertexCount++;
                         lastDotPosition = currentMousePosition;
                         lastPointExists = true;
                     }
