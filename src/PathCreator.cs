@@ -122,10 +122,10 @@ public class PathCreator : MonoBehaviour {
     void CreatePathBetweenTwoPoints(Vector3 start, Vector3 end)
     {
         // Midpoint of the segment. This object moves there too.
-        Vector3 dir = (end - start) / 2 + start;
-        transform.position = dir;
+        Vector3 center = (end - start) / 2 + start;
+        transform.position = center;
         Vector3 quadLocalScale = (end - start);
-        Transform go = Instantiate(PathPrefab, dir, Quaternion.identity);
+        Transform go = Instantiate(PathPrefab, center, Quaternion.identity);
         // Turns the prefab's x axis onto the segment.
         go.transform.rotation = Quaternion.FromToRotation(Vector3.right, quadLocalScale);
         // From (0,0) to (3,4): centre (1.5,2), length 5, x scale 5.2. The extra offSet lets
