@@ -27,7 +27,7 @@ public class MusicSoundManager : MonoBehaviour
 	public float transitionQuietToOpening;
 	public float switchMainSolo;
 
-	private int justOpened;
+	private int opened;
 
 	public static MusicSoundManager instance = null;
 
@@ -42,9 +42,9 @@ public class MusicSoundManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         // check if the game is opening
-        justOpened = PlayerPrefs.GetInt("opened" , 0);
+        opened = PlayerPrefs.GetInt("opened" , 0);
         // delete the transition form quiet to opening music in case not first big opening of game
-        if (justOpened != 0) {
+        if (opened != 0) {
         	// A stored "opened" of 1 (any launch after the first) makes the quiet-to-opening fade instant.
         	transitionQuietToOpening = 0;
         }
